@@ -16,10 +16,3 @@ public enum HandType
     right,
     left
 }
-
-public enum LanguageType
-{
-    english,
-    korean,
-    japanese
-}

@@ -932,7 +932,7 @@ public class MouseManager : MonoBehaviour
 
     /// <summary>
     /// Formats as mm:ss:ff. Hours are dropped, and ss takes two digits after "0." from the
-    /// fraction's string; for example, 75.42 s gives "01:15:42".
+    /// fraction written with eight decimals; for example, 75.42 s gives "01:15:42".
     /// </summary>
     public string ConvertPlayTime(float p)
     {
@@ -940,7 +940,7 @@ public class MouseManager : MonoBehaviour
 
         string m = ((t % 3600) / 60).ToString();
         string s = ((t % 3600) % 60).ToString();
-        string ss = (p - Mathf.Floor(p)).ToString();
+        string ss = (p - Mathf.Floor(p)).ToString("0.00000000");
         if (m.Length == 1) { m = "0" + m; }
         if (s.Length == 1) { s = "0" + s; }
         if (ss.Length > 3) { ss = ss.Substring(2, 2); }
@@ -1154,7 +1154,7 @@ public class MouseManager : MonoBehaviour
                             {
                                 PlayerInfo.bestWave = wave;
                             }
-                            Title3DTextManager.ShowText("WAVE " + wave, new Vector3(-0.175f, 0, 0.4f), new Vector3(-10f, 180, 0), new Vector3(1, 1, 1), sceneMgr.camObj.transform, 0.1f);
+                            Title3DTextManager.ShowText("WAVE " + wave, new Vector3(-0.175f, 0, 0.4f), new Vector3(-10f, 180, 0), new Vector3(1, 1, 1), sceneMgr.camObj.transform, 0.1f, 0);
                             createMousePatternChangeDuration = 2;
                             break;
                         case 1://ノーマル
@@ -1171,7 +1171,7 @@ public class MouseManager : MonoBehaviour
                             createMousePatternChangeDuration = 2;
                             break;
                         case 5://ビックウェーブ予告
-                            Title3DTextManager.ShowText("WARNING!", new Vector3(-0.22f, 0, 0.4f), new Vector3(-10f, 180, 0), new Vector3(1, 1, 1), sceneMgr.camObj.transform, 0.05f);
+                            Title3DTextManager.ShowText("WARNING!", new Vector3(-0.22f, 0, 0.4f), new Vector3(-10f, 180, 0), new Vector3(1, 1, 1), sceneMgr.camObj.transform, 0.05f, 0);
                             sceneMgr.bgmMgr.PlayBGM(1);
                             createMousePatternChangeDuration = 2;
                             break;
