@@ -1,0 +1,57 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Starts the game as the host does, in a data folder of its own, and steps its frames.</summary>
+public static class Play
+{
+    public static string Data;
+    public static readonly List<(string text, LogType type)> Log = new List<(string, LogType)>();
+
+    static readonly List<(FieldInfo field, object value)> initial = new List<(FieldInfo, object)>();
+
+    static Play()
+    {
+        Application.logMessageReceived += (text, stack, type) => Log.Add((text, type));
+        foreach (Type t in typeof(SceneManager).Assembly.GetTypes())
+            foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                if (!f.IsLiteral && !f.IsInitOnly && !t.ContainsGenericParameters) initial.Add((f, f.GetValue(null)));
+    }
+
+    /// <summary>A new start: the game's static state as a new process has it, the scene built and awake.</summary>
+    public static void Start(string data = null, Action beforeBegin = null)
+    {
+        Data = data ?? Directory.CreateTempSubdirectory("game-test").FullName;
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", Data);
+        CultureInfo.CurrentUICulture = new CultureInfo("en-US");
+        foreach (var (field, value) in initial)
+        {
+            if (value is Array a) Array.Clear(a);
+            else if (value is System.Collections.IList list) list.Clear();
+            field.SetValue(null, value);
+        }
+        Engine.Reset();
+        Log.Clear();
+        GameScene.Build();
+        beforeBegin?.Invoke();
+        Engine.Begin();
+    }
+
+    public static void Seconds(float seconds)
+    {
+        for (int i = (int)Math.Ceiling(seconds / Engine.frameTime); i > 0; i--) Engine.Step();
+    }
+
+    public static T Get<T>(string path) => GameObject.Find(path).GetComponent<T>();
+
+    public static GameObject Manager => GameObject.Find("GameManager");
+
+    /// <summary>Nothing the scripts ran threw.</summary>
+    public static void NoExceptions() => Assert.DoesNotContain(Log, l => l.type == LogType.Exception);
+}
