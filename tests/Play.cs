@@ -29,7 +29,7 @@ public static class Play
     {
         Data = data ?? Directory.CreateTempSubdirectory("game-test").FullName;
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", Data);
-        CultureInfo.CurrentUICulture = new CultureInfo("en-US");
+        CultureInfo.CurrentUICulture = CultureInfo.CurrentCulture = new CultureInfo("en-US");
         foreach (var (field, value) in initial)
         {
             if (value is Array a) Array.Clear(a);
@@ -47,6 +47,39 @@ public static class Play
     {
         for (int i = (int)Math.Ceiling(seconds / Engine.frameTime); i > 0; i--) Engine.Step();
     }
+
+    /// <summary>Behind the granted entitlement, past the title to the hammer shop.</summary>
+    public static void ToShop(string data = null)
+    {
+        Start(data);
+        Oculus.Platform.Entitlements.GrantForTest();
+        Seconds(0.2f);
+        Input.PressKey(KeyCode.Space);
+        Seconds(1.1f);
+    }
+
+    /// <summary>Holds a controller so that its laser points at the target.</summary>
+    public static void Aim(OVRInput.Controller hand, Transform target)
+    {
+        Transform rig = GameObject.Find("CameraRig").transform;
+        var local = new Vector3(hand == OVRInput.Controller.RHand ? 0.2f : -0.2f, -0.3f, 0.3f);
+        Quaternion look = Quaternion.LookRotation(target.position - rig.TransformPoint(local)) * Quaternion.Inverse(Quaternion.Euler(10, 0, 0));
+        OVRInput.SetControllerPose(hand, local, Quaternion.Inverse(rig.rotation) * look);
+    }
+
+    /// <summary>Points the laser at a UI object and pulls and releases the trigger.</summary>
+    public static void Click(OVRInput.Controller hand, Transform target)
+    {
+        OVRInput.RawAxis1D trigger = hand == OVRInput.Controller.RHand ? OVRInput.RawAxis1D.RIndexTrigger : OVRInput.RawAxis1D.LIndexTrigger;
+        Aim(hand, target);
+        Seconds(0.05f);
+        OVRInput.SetAxis(trigger, 1f);
+        Seconds(0.05f);
+        OVRInput.SetAxis(trigger, 0f);
+        Seconds(0.05f);
+    }
+
+    public static Transform Ui(string path) => GameObject.Find("Canvases").transform.Find(path);
 
     public static T Get<T>(string path) => GameObject.Find(path).GetComponent<T>();
 
