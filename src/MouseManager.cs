@@ -1203,7 +1203,7 @@ public class MouseManager : MonoBehaviour
                                     // degrees per second; for example, at speed 0.5 this takes one
                                     // second.
                                     mouse.mouseXAngle += mouse.speed * 360 * Time.deltaTime;
-                                    if (0 < mouse.mouseXAngle)
+                                    if (0 <= mouse.mouseXAngle)
                                     {
                                         mouse.mouseXAngle = 0;
                                         mouse.state = MouseState.run1;
@@ -1401,7 +1401,7 @@ public class MouseManager : MonoBehaviour
                                 if (mouse.mouseXAngle < 180)
                                 {
                                     mouse.mouseXAngle += mouse.speed * 360 * Time.deltaTime;
-                                    if (180 < mouse.mouseXAngle)
+                                    if (180 <= mouse.mouseXAngle)
                                     {
                                         mouse.mouseXAngle = 180;
                                         mouse.state = MouseState.pool;

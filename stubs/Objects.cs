@@ -80,6 +80,8 @@ namespace UnityEngine
 
         public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
 
+        public T[] GetComponents<T>() => components.OfType<T>().ToArray();
+
         public Component GetComponent(Type type) => components.FirstOrDefault(type.IsInstanceOfType);
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));

@@ -37,6 +37,7 @@ public static class Play
             field.SetValue(null, value);
         }
         Engine.Reset();
+        UnityEngine.Random.InitState(7);
         Log.Clear();
         GameScene.Build();
         beforeBegin?.Invoke();
@@ -77,6 +78,37 @@ public static class Play
         Seconds(0.05f);
         OVRInput.SetAxis(trigger, 0f);
         Seconds(0.05f);
+    }
+
+    /// <summary>Past the shop's start button into a round.</summary>
+    public static void ToPlay(string data = null)
+    {
+        ToShop(data);
+        Ui("Canvas1/SelectHammerPannel/StartBtn").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+        Seconds(1.6f);
+    }
+
+    /// <summary>Holds the right hammer level, its head over a point at a height, for one frame.</summary>
+    public static void HammerAt(Vector3 point, float height)
+    {
+        Transform rig = GameObject.Find("CameraRig").transform;
+        Vector3 controller = point + new Vector3(0, height, -0.31f);
+        OVRInput.SetControllerPose(OVRInput.Controller.RHand, rig.InverseTransformPoint(controller), Quaternion.Euler(25, 0, 0));
+        Engine.Step();
+    }
+
+    /// <summary>Lifts the right hammer over a target, then brings its head down on it.</summary>
+    public static void Strike(Transform target, float lift = 0.3f, float height = 0.03f)
+    {
+        for (int i = 0; i < 5; i++) HammerAt(target.position, lift);
+        HammerAt(target.position, height);
+    }
+
+    /// <summary>Steps frames until the condition holds, for at most the seconds given.</summary>
+    public static void Until(Func<bool> condition, float seconds)
+    {
+        for (int i = (int)(seconds / Engine.frameTime); i > 0 && !condition(); i--) Engine.Step();
+        Assert.True(condition(), "not reached in " + seconds + " s");
     }
 
     public static Transform Ui(string path) => GameObject.Find("Canvases").transform.Find(path);
