@@ -137,9 +137,11 @@ public static class GameScene
         GameObject blackInk = Make("BlackInk", null, typeof(Renderer));
         blackInk.SetActive(false);
 
-        // Setting goes first so that the saved language is known when Language shows the logo.
-        GameObject manager = Make("GameManager", null, typeof(Setting), typeof(Language), typeof(HammerManager), typeof(PlayerInfo),
-            typeof(MouseManager), typeof(SceneManager), typeof(Ranking), typeof(OculusPlatformManager), typeof(AudioSource));
+        // HammerManager starts before SceneManager hides the shop's message window it looks up;
+        // Setting wakes after SceneManager, whose starting render scale it overwrites, and before
+        // Language, so that the saved language is known when the logo is shown.
+        GameObject manager = Make("GameManager", null, typeof(HammerManager), typeof(SceneManager), typeof(Setting), typeof(Language),
+            typeof(PlayerInfo), typeof(MouseManager), typeof(Ranking), typeof(OculusPlatformManager), typeof(AudioSource));
 
         HammerManager hm = manager.GetComponent<HammerManager>();
         hm.hammerR = hammerR;

@@ -27,7 +27,7 @@ namespace UnityEngine
                 values = new Dictionary<string, object>();
                 if (!File.Exists(FilePath)) return values;
                 foreach (string[] p in File.ReadAllLines(FilePath).Select(l => l.Split('\t')).Where(p => p.Length == 3))
-                    values[p[0]] = p[1] == "f" ? float.Parse(p[2], CultureInfo.InvariantCulture) : int.Parse(p[2], CultureInfo.InvariantCulture);
+                    values[p[0]] = p[1] == "f" ? (object)float.Parse(p[2], CultureInfo.InvariantCulture) : int.Parse(p[2], CultureInfo.InvariantCulture);
                 return values;
             }
         }

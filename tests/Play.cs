@@ -27,6 +27,7 @@ public static class Play
     /// <summary>A new start: the game's static state as a new process has it, the scene built and awake.</summary>
     public static void Start(string data = null, Action beforeBegin = null)
     {
+        if (data == null && Data != null) Directory.Delete(Data, true);
         Data = data ?? Directory.CreateTempSubdirectory("game-test").FullName;
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", Data);
         CultureInfo.CurrentUICulture = CultureInfo.CurrentCulture = new CultureInfo("en-US");
