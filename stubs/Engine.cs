@@ -134,15 +134,19 @@ namespace UnityEngine
         {
             bool now = go.activeInHierarchy;
             if (!begun || now == wasActive) return;
-            foreach (GameObject g in Subtree(go).Where(g => g.activeSelf).ToArray())
+            foreach (GameObject g in Affected(go).ToArray())
             {
                 foreach (MonoBehaviour b in g.components.OfType<MonoBehaviour>().ToArray())
                 {
-                    if (now && !b.awoken && g.activeInHierarchy) Wake(b);
+                    if (now && !b.awoken) Wake(b);
                     else if (b.awoken && b.enabled) Call(b, now ? "OnEnable" : "OnDisable");
                 }
             }
         }
+
+        /// <summary>The object and the descendants that follow its activity: those active themselves, through active parents.</summary>
+        static IEnumerable<GameObject> Affected(GameObject go) =>
+            new[] { go }.Concat(go.transform.children.Where(t => t.gameObject.activeSelf).ToArray().SelectMany(t => Affected(t.gameObject)));
 
         /// <summary>Calls a message method of a behaviour if it has one; what it throws is logged.</summary>
         internal static void Call(MonoBehaviour b, string message)

@@ -363,8 +363,6 @@ namespace UnityEngine
             return t;
         }
 
-        public int childCount => children.Count;
-        public Transform GetChild(int index) => children[index];
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
     }
 

@@ -129,9 +129,10 @@ namespace Oculus.Platform
 
     public static class Core
     {
-        public static bool IsInitialized { get; private set; }
-
-        public static void AsyncInitialize(string appId) => IsInitialized = true;
+        /// <summary>There is no service to connect to: the requests below are served here.</summary>
+        public static void AsyncInitialize(string appId)
+        {
+        }
     }
 
     public static class Entitlements
