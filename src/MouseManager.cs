@@ -932,7 +932,7 @@ public class MouseManager : MonoBehaviour
 
     /// <summary>
     /// Formats as mm:ss:ff. Hours are dropped, and ss takes two digits after "0." from the
-    /// fraction written with eight decimals; for example, 75.42 s gives "01:15:42".
+    /// fraction written with eight decimals; for example, 75.25 s gives "01:15:25".
     /// </summary>
     public string ConvertPlayTime(float p)
     {
@@ -1396,7 +1396,7 @@ public class MouseManager : MonoBehaviour
                             if (!stop)
                             {
                                 // The flip goes from 0° to 180° at the same rate as the rise; when
-                                // it passes 180 the mouse is pooled. The angle set afterwards
+                                // it reaches 180 the mouse is pooled. The angle set afterwards
                                 // applies to an object that is already inactive.
                                 if (mouse.mouseXAngle < 180)
                                 {
