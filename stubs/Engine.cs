@@ -94,11 +94,12 @@ namespace UnityEngine
             }
             foreach (Animation a in components.OfType<Animation>().ToArray())
                 if (a.isActiveAndEnabled) a.Advance(frameTime);
+            MonoBehaviour[] rendering = components.OfType<MonoBehaviour>().ToArray();
             foreach (Camera cam in components.OfType<Camera>().ToArray())
             {
                 if (!cam.isActiveAndEnabled) continue;
                 Camera.current = cam;
-                foreach (MonoBehaviour b in components.OfType<MonoBehaviour>().ToArray())
+                foreach (MonoBehaviour b in rendering)
                 {
                     Renderer r = b.gameObject.GetComponent<Renderer>();
                     if (b.isActiveAndEnabled && r != null && r.enabled) Call(b, "OnWillRenderObject");
@@ -122,12 +123,9 @@ namespace UnityEngine
         internal static void Instantiated(GameObject root)
         {
             if (!begun || !root.activeInHierarchy) return;
-            foreach (MonoBehaviour b in Subtree(root).SelectMany(go => go.components.OfType<MonoBehaviour>()).ToArray())
-                if (b.gameObject.activeInHierarchy) Wake(b);
+            foreach (MonoBehaviour b in Affected(root).SelectMany(go => go.components.OfType<MonoBehaviour>()).ToArray())
+                Wake(b);
         }
-
-        static IEnumerable<GameObject> Subtree(GameObject go) =>
-            new[] { go }.Concat(go.transform.children.ToArray().SelectMany(t => Subtree(t.gameObject)));
 
         /// <summary>Wakes, enables or disables the behaviours whose object came into or out of the active hierarchy.</summary>
         internal static void ActivityChanged(GameObject go, bool wasActive)
