@@ -105,6 +105,7 @@ public static class GameScene
         // hand that has the UI.
         GameObject rig = Make("CameraRig", null);
         GameObject cam = Make("Camera", rig.transform, typeof(Camera));
+        cam.tag = "MainCamera";
         Renderer fade = Make("Fade", cam.transform, typeof(Renderer)).GetComponent<Renderer>();
         fade.sharedMaterial = new Material { color = new Color(0, 0, 0, 0) };
         Renderer ink = Make("InkPlane", cam.transform, typeof(Renderer)).GetComponent<Renderer>();

@@ -155,15 +155,15 @@ public class ControllerManager : MonoBehaviour {
 				//오른손
 				if (handType == HandType.right)
 				{
-					// Translate is relative and is applied every frame, after a fixed offset per
-					// hand, then pushed 0.1 forward.
-					transform.Translate(rightControllerPos);
+					// Each frame starts from a fixed offset per hand, then is pushed 0.1 forward
+					// along the controller's rotation.
+					transform.localPosition = rightControllerPos;
 					transform.localRotation = OVRInput.GetLocalControllerRotation(OVRInput.Controller.RHand);
 				}
 				//왼손
 				else
 				{
-					transform.Translate(leftControllerPos);
+					transform.localPosition = leftControllerPos;
 					transform.localRotation = OVRInput.GetLocalControllerRotation(OVRInput.Controller.LHand);
 				}
 				transform.Translate(Vector3.forward * 0.1f);
@@ -258,12 +258,12 @@ public class ControllerManager : MonoBehaviour {
 						 
 						gr = canvas.GetComponent<GraphicRaycaster>();
 
-						// Camera.current can be null outside rendering, and then this frame sends
-						// no UI events.
-						if (Camera.current != null)
+						// Camera.current is null outside rendering, so the main camera projects the
+						// hit point; without one this frame sends no UI events.
+						if (Camera.main != null)
 						{
 							//에디터에서의 레이캐스팅 문제
-							Vector2 pointerPos = Camera.current.WorldToScreenPoint(h.point);
+							Vector2 pointerPos = Camera.main.WorldToScreenPoint(h.point);
 
 							ped.position = pointerPos;
 							ped.pressPosition = pointerPos;

@@ -30,8 +30,8 @@ public class HammerManager : MonoBehaviour
 {
 
 	/// <summary>
-	/// Static and filled by Awake, so a second Awake in a later scene load appends a duplicate set
-	/// of thirteen entries after the first.
+	/// Static and refilled by Awake, so a later scene load starts again from the same thirteen
+	/// entries.
 	/// </summary>
 	public static List<HammerData> hammerList = new List<HammerData>();
 
@@ -268,6 +268,7 @@ public class HammerManager : MonoBehaviour
 	{
 		// Order defines the indexes; the first hammer costs 0, and Language adds names in the same
 		// order, so both lists must stay aligned.
+		hammerList.Clear();
 		AddHammer(1f, 1f, 20, 1f, new Color(0f, 0f, 0f), 0);
 		AddHammer(1.1f, 1.2f, 19, 2, new Color(0f, 0f, 0f), 1000);
 		AddHammer(1.2f, 1.4f, 18, 3, new Color(0f, 0f, 0f), 2000);

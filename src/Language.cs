@@ -32,8 +32,7 @@ public class Language : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Static and appended in Awake, so running Awake again adds a duplicate set after the first
-	/// three.
+	/// Static and refilled in Awake, so running Awake again starts from the same three.
 	/// </summary>
 	public static List<LanguageData> languageList = new List<LanguageData>();
 
@@ -177,6 +176,7 @@ public class Language : MonoBehaviour
 
 
 		// Added in LanguageType order: english 0, korean 1, japanese 2.
+		languageList.Clear();
 		languageList.Add(languageData1);
 		languageList.Add(languageData);
 		languageList.Add(languageData2);

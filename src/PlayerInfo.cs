@@ -83,6 +83,7 @@ public class PlayerInfo : MonoBehaviour
 	{
 		// Hammer 0 is always owned by default. A loaded save can only overwrite flags for indexes
 		// that exist here.
+		holdHammer.Clear();
 		for (int i = 0; i < HammerManager.hammerList.Count; i++)
         {
             if (i == 0)

@@ -140,6 +140,11 @@ public class Title3DTextManager : MonoBehaviour
         textSet.transform.localEulerAngles = angle;
         textSet.transform.localScale = scale;
         textSet.SetActive(true);
+        // Holders past the new length may still show letters of a longer text shown before.
+        for (int c = chrCount; c < currentChrCount; c++)
+        {
+            textDatas[c].chrObj.SetActive(false);
+        }
         currentChrCount = chrCount;
         hiding = false;
     }

@@ -105,6 +105,7 @@ namespace UnityEngine
                     if (b.isActiveAndEnabled && r != null && r.enabled) Call(b, "OnWillRenderObject");
                 }
             }
+            Camera.current = null;
         }
 
         static void Wake(MonoBehaviour b)

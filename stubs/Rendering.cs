@@ -125,8 +125,11 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        /// <summary>The camera of the last render step.</summary>
+        /// <summary>The camera rendering now; null outside the render step.</summary>
         public static Camera current { get; internal set; }
+
+        /// <summary>The first enabled camera tagged MainCamera.</summary>
+        public static Camera main => Engine.components.OfType<Camera>().FirstOrDefault(c => c.isActiveAndEnabled && c.tag == "MainCamera");
 
         public float fieldOfView = 90f;
         public int pixelWidth = 1440;

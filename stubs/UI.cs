@@ -1,6 +1,6 @@
 // Stand-in for the engine's UI and event system (Canvas, Text, Image, RawImage, Button,
 // GraphicRaycaster, EventSystem, PointerEventData, ExecuteEvents): graphics are rects on their
-// canvas, found under a screen point through the current camera, and events go to the handlers of
+// canvas, found under a screen point through the main camera, and events go to the handlers of
 // the object they are sent to.
 using System;
 using System.Collections.Generic;
@@ -74,7 +74,7 @@ namespace UnityEngine.UI
         /// <summary>Adds the graphics of this canvas under the event's screen point, the front-most first.</summary>
         public void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList)
         {
-            Camera cam = Camera.current;
+            Camera cam = Camera.main;
             if (cam == null) return;
             var hits = new List<RaycastResult>();
             foreach (Graphic g in Graphics(transform))

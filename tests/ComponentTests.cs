@@ -81,7 +81,7 @@ public class ComponentTests
         Assert.Equal(-Mathf.Sin(a) * 0.1f, offset.x, 4);
         Assert.Equal(-Mathf.Sin(a + Mathf.PI / 2) * 0.1f, offset.y, 4);
         Engine.Step();
-        Quaternion expected = Camera.current.transform.rotation * Quaternion.Euler(0, 0, sprite.angle);
+        Quaternion expected = Camera.main.transform.rotation * Quaternion.Euler(0, 0, sprite.angle);
         Assert.Equal((expected * Vector3.forward).ToString(), (sprite.transform.rotation * Vector3.forward).ToString());
         Assert.Equal((expected * Vector3.up).ToString(), (sprite.transform.rotation * Vector3.up).ToString());
     }
@@ -148,6 +148,9 @@ public class ComponentTests
         Assert.Equal(1, Shown());
         Play.Seconds(0.25f);
         Assert.Equal(3, Shown());
+        Title3DTextManager.ShowText("OK", Vector3.zero, Vector3.zero, Vector3.one, parent, 0.1f, 0);
+        Play.Seconds(0.25f);
+        Assert.Equal(2, Shown());
         Title3DTextManager.HideText();
         Play.Seconds(1f);
         Assert.Equal(0, Shown());

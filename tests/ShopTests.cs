@@ -49,6 +49,18 @@ public class ShopTests
         shop.SelectPrevHammer();
         Assert.Equal("Textures/Hammer10", shop.mat.mainTexture.name);
         Assert.Equal(Color.white.r, shop.gaugeMat.color.r);
+
+        // The scene loaded again, with the static lists as the first load left them.
+        Engine.Reset();
+        GameScene.Build();
+        Engine.Begin();
+        Oculus.Platform.Entitlements.GrantForTest();
+        Play.Seconds(0.2f);
+        HammerManager.currentHammerIndex = 0;
+        Shop.SelectPrevHammer();
+        Assert.Equal("GOLD HAMMER", Shop.hammerText.text);
+        Assert.Equal(13, PlayerInfo.holdHammer.Count);
+        Play.NoExceptions();
     }
 
     [Fact]
@@ -105,5 +117,17 @@ public class ShopTests
         Assert.Null(GameObject.Find("CameraRig/RightHand"));
         Assert.Equal(HandType.left, SceneManager.currentUIHand);
         Assert.Equal("LeftHand", GameObject.Find("Laser").transform.parent.name);
+
+        Oculus.Platform.Entitlements.GrantForTest();
+        Play.Seconds(0.2f);
+        Input.PressKey(KeyCode.Space);
+        Play.Seconds(1.1f);
+        Button("StartBtn").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+        Play.Seconds(1.6f);
+        Assert.Equal(Scene.play, SceneManager.scene);
+        Transform hand = GameObject.Find("CameraRig/LeftHand").transform;
+        Vector3 held = hand.localPosition;
+        Play.Seconds(0.5f);
+        Assert.Equal(held.ToString(), hand.localPosition.ToString());
     }
 }
