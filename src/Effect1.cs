@@ -83,6 +83,7 @@ public class Effect1 : MonoBehaviour {
 			if(!effect1.ani.isPlaying)
 			{
 				RemoveEffect1(effect1);
+				i--;
 			}
 			else
 			{

@@ -81,6 +81,7 @@ public class Effect2 : MonoBehaviour {
 			if (effect2.duration < (Time.time - effect2.startTime))
 			{
 				RemoveEffect2(effect2);
+				i--;
 			}
 			else
 			{

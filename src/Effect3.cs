@@ -89,6 +89,7 @@ public class Effect3 : MonoBehaviour {
 			if (effect3.duration < (Time.time - effect3.startTime))
 			{
 				RemoveEffect3(effect3);
+				i--;
 			}
 			else
 			{

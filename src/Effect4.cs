@@ -102,6 +102,7 @@ public class Effect4 : MonoBehaviour {
 			if (effect4.duration < (Time.time - effect4.startTime))
 			{
 				RemoveEffect4(effect4);
+				i--;
 			}
 			else
 			{

@@ -89,9 +89,10 @@ public class Effect5 : MonoBehaviour
             // Strict comparison: a particle lives through the frame where elapsed equals duration.
             if (effect5.duration < Time.time - effect5.startTime)
             {
-                // Removing shifts the next item into index i, so that item is skipped this frame
-                // and handled next frame.
+                // Removing shifts the next item into index i, so i steps back to handle it this
+                // frame.
                 RemoveEffect5(effect5);
+                i--;
             }
             else
             {

@@ -92,8 +92,9 @@ public class Effect6 : MonoBehaviour
             Effect6Data effect6 = effect6List[i];
             if (effect6.duration < Time.time - effect6.startTime)
             {
-                // Removing shifts the next item into index i, so that item waits one frame.
+                // Removing shifts the next item into index i, so i steps back to handle it this frame.
                 RemoveEffect6(effect6);
+                i--;
             }
             else
             {

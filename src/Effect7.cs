@@ -80,8 +80,9 @@ public class Effect7 : MonoBehaviour
             Effect7Data effect7 = effect7List[i];
             if (effect7.duration < Time.time - effect7.startTime)
             {
-                // Removing shifts the next item into index i, so that item waits one frame.
+                // Removing shifts the next item into index i, so i steps back to handle it this frame.
                 RemoveEffect7(effect7);
+                i--;
             }
             else
             {

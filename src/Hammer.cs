@@ -303,9 +303,13 @@ public class Hammer : MonoBehaviour
                 {
                     tableHit = true;
                     hitPos = rayHit.point;
-                    // Playing idle first restarts hit from the start on each table contact.
-                    bgAni.Play("idle");
-                    bgAni.Play("hit");
+                    // Playing idle first restarts hit from the start on each new table contact;
+                    // while the head rests, hit plays on.
+                    if (!prevTableHit)
+                    {
+                        bgAni.Play("idle");
+                        bgAni.Play("hit");
+                    }
                 }
                 else if (rayHit.transform.tag == "Mouse")
                 {

@@ -629,6 +629,8 @@ public class MouseManager : MonoBehaviour
                             mouse.faceRend.material.mainTextureOffset = new Vector2(0, -0.25f);
                             StartCoroutine(WaitStop(0.35f, 5));
                         }
+                        // One hit a frame: a second hammer striking the same mouse adds nothing.
+                        break;
                     }
                 }
             }

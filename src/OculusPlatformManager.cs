@@ -36,6 +36,11 @@ public class OculusPlatformManager : MonoBehaviour
 
     void GetLoggedInUserCallback (Oculus.Platform.Message<Oculus.Platform.Models.User> msg)
     {
+        if (msg.IsError)
+        {
+            Debug.LogError ("Could not get the logged-in user.");
+            return;
+        }
         userName = msg.Data.OculusID;
         uID = msg.Data.ID.ToString();
         uPicURL = msg.Data.ImageURL;
@@ -58,6 +63,11 @@ public class OculusPlatformManager : MonoBehaviour
 
     void GetCloudStoragePathCallBack (Oculus.Platform.Message<string> msg)
     {
+        if (msg.IsError)
+        {
+            Debug.LogError ("Could not get the cloud storage path.");
+            return;
+        }
         // Set before LoadPlayerInfo, which builds the save file path from cloudPath.
         cloudPath = msg.GetString();
         playerInfo.LoadPlayerInfo();

@@ -133,8 +133,8 @@ public class PlayerInfo : MonoBehaviour
         // "1"/"0" string, and current hammer index.
         if (System.IO.File.Exists(OculusPlatformManager.cloudPath + "/save.dat"))
         {
-            System.IO.FileStream fs = new System.IO.FileStream(OculusPlatformManager.cloudPath + "/save.dat", System.IO.FileMode.Open, System.IO.FileAccess.Read);
-            System.IO.StreamReader rd = new System.IO.StreamReader(fs);
+            using System.IO.FileStream fs = new System.IO.FileStream(OculusPlatformManager.cloudPath + "/save.dat", System.IO.FileMode.Open, System.IO.FileAccess.Read);
+            using System.IO.StreamReader rd = new System.IO.StreamReader(fs);
             saveFileVersion = float.Parse(rd.ReadLine());
             // Saves written by a newer app version are not read. The title shows a message, and
             // titleSkip stays unset.

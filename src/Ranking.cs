@@ -117,6 +117,8 @@ public class Ranking : MonoBehaviour
     private IEnumerator WaitUserImageW(WWW w, int r)
     {
         yield return w;
+        // A row that has moved on to another entry no longer takes this picture.
+        if (w != rankPartList[r].rankUserImageW) yield break;
         if (!string.IsNullOrEmpty(w.error))
         {
             Debug.Log(w.error);
@@ -143,6 +145,8 @@ public class Ranking : MonoBehaviour
                 // is none.
                 rankPartList[c].rankUserImage.texture = userImage;
                 rankPartList[c].uid = entry.User.ID;
+                if (rankPartList[c].rankUserImageW != null) rankPartList[c].rankUserImageW.Dispose();
+                rankPartList[c].rankUserImageW = null;
                 if (entry.User.SmallImageUrl != "")
                 {
                     rankPartList[c].rankUserImageW = new WWW(entry.User.SmallImageUrl);

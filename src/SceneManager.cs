@@ -291,8 +291,7 @@ public class SceneManager : MonoBehaviour
 
     /// <summary>
     /// Repeats only the camera placement from SetScene, because recentring changes the tracked head
-    /// offset the placement subtracts. The setting scene has no case here, so the camera stays
-    /// where it is.
+    /// offset the placement subtracts. The setting scene is placed as the score scene is.
     /// </summary>
     public void recenteredPose()
     {
@@ -318,6 +317,7 @@ public class SceneManager : MonoBehaviour
                 camPivot.transform.localPosition -= camObj.transform.localPosition;
                 break;
             case Scene.score:
+            case Scene.setting:
                 camPivot.transform.parent = null;
                 camPivot.transform.localEulerAngles = Vector3.zero;
                 camPivot.transform.localPosition = camPosScore;

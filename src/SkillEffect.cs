@@ -74,9 +74,10 @@ public class SkillEffect : MonoBehaviour
             // started at 0 lasts about half a second.
             if (skillEffect.size > 2)
             {
-                // Removing inside a forward index loop shifts the list, so the effect after a
-                // removed one skips this frame.
+                // Removing inside a forward index loop shifts the list, so c steps back and the
+                // effect after a removed one is still handled this frame.
                 RemoveSkillEffect(skillEffect);
+                c--;
             }
             else
             {

@@ -20,8 +20,9 @@ public class URLImage : MonoBehaviour
     IEnumerator WaitW(WWW w)
     {
         // Resumes once the download ends, successfully or not; on error the current texture is
-        // kept.
+        // kept. A download replaced by a newer one was disposed and is not read.
         yield return w;
+        if (w != this.w) yield break;
 
         if (!string.IsNullOrEmpty(w.error)) print(w.error); // for debugging
         else rawImage.texture = w.texture;
