@@ -54,6 +54,12 @@ public static class Play
     public static void ToShop(string data = null)
     {
         Start(data);
+        PastTitle();
+    }
+
+    /// <summary>From the title of a started scene, behind the granted entitlement, to the hammer shop.</summary>
+    public static void PastTitle()
+    {
         Oculus.Platform.Entitlements.GrantForTest();
         Seconds(0.2f);
         Input.PressKey(KeyCode.Space);
@@ -85,6 +91,12 @@ public static class Play
     public static void ToPlay(string data = null)
     {
         ToShop(data);
+        StartRound();
+    }
+
+    /// <summary>From the hammer shop, the start button and the fade into a round.</summary>
+    public static void StartRound()
+    {
         Ui("Canvas1/SelectHammerPannel/StartBtn").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
         Seconds(1.6f);
     }

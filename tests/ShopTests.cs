@@ -118,12 +118,8 @@ public class ShopTests
         Assert.Equal(HandType.left, SceneManager.currentUIHand);
         Assert.Equal("LeftHand", GameObject.Find("Laser").transform.parent.name);
 
-        Oculus.Platform.Entitlements.GrantForTest();
-        Play.Seconds(0.2f);
-        Input.PressKey(KeyCode.Space);
-        Play.Seconds(1.1f);
-        Button("StartBtn").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-        Play.Seconds(1.6f);
+        Play.PastTitle();
+        Play.StartRound();
         Assert.Equal(Scene.play, SceneManager.scene);
         Transform hand = GameObject.Find("CameraRig/LeftHand").transform;
         Vector3 held = hand.localPosition;
