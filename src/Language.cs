@@ -42,149 +42,147 @@ public class Language : MonoBehaviour
 
 	private void Awake()
 	{
-		LanguageData languageData = new LanguageData();
-		LanguageData languageData1 = new LanguageData();
-		LanguageData languageData2 = new LanguageData();
-		languageData.strs = new List<string>();
-		languageData1.strs = new List<string>();
-		languageData2.strs = new List<string>();
-		languageData.hammerNames = new List<string>();
-		languageData1.hammerNames = new List<string>();
-		languageData2.hammerNames = new List<string>();
-		// languageData is Korean, languageData1 English and languageData2 Japanese; they are
-		// reordered when added to languageList.
-		languageData.strs.Add("케이크 망치쥐");
-		languageData1.strs.Add("CAKE MOUSE");
-		languageData2.strs.Add("ケーキマウス");
-		languageData.strs.Add("아무 버튼이나 누르세요.");
-		languageData1.strs.Add("PRESS ANY BUTTON TO CONTINUE.");
-		languageData2.strs.Add("任意のボタンを押して下さい。");
-		languageData.strs.Add("시작!");
-		languageData1.strs.Add("START!");
-		languageData2.strs.Add("スタート！");
-		languageData.strs.Add("재도전!");
-		languageData1.strs.Add("RETRY!");
-		languageData2.strs.Add("再試行!");
-		languageData.strs.Add("망치 선택");
-		languageData1.strs.Add("HAMMER");
-		languageData2.strs.Add("ハンマー");
-		languageData.strs.Add("최고 점수");
-		languageData1.strs.Add("BEST SCORE");
-		languageData2.strs.Add("最高スコア");
-		languageData.strs.Add("크기");
-		languageData1.strs.Add("SIZE");
-		languageData2.strs.Add("サイズ");
-		languageData.strs.Add("파워");
-		languageData1.strs.Add("POWER");
-		languageData2.strs.Add("力");
-		languageData.strs.Add("랭킹");
-		languageData1.strs.Add("LEADER BOARD");
-		languageData2.strs.Add("じゅんい");
-		languageData.strs.Add("설정");
-		languageData1.strs.Add("SETTING");
-		languageData2.strs.Add("セッティング");
-		languageData.strs.Add("타이틀로");
-		languageData1.strs.Add("GO TO TITLE");
-		languageData2.strs.Add("タイトル");
-		languageData.strs.Add("한국어");
-		languageData1.strs.Add("ENGLISH");
-		languageData2.strs.Add("日本語");
-		languageData.strs.Add("해상도");
-		languageData1.strs.Add("RESOLUTION");
-		languageData2.strs.Add("かいぞうど");
-		languageData.strs.Add("진동");
-		languageData1.strs.Add("VIBERATION");
-		languageData2.strs.Add("しんどう");
-		languageData.strs.Add("켬");
-		languageData1.strs.Add("ON");
-		languageData2.strs.Add("ON");
-		languageData.strs.Add("끔");
-		languageData1.strs.Add("OFF");
-		languageData2.strs.Add("OFF");
-		languageData.strs.Add("오큘러스 권한 검사 중..");
-		languageData1.strs.Add("CHECKING OCULUS ENTITLEMENT..");
-		languageData2.strs.Add("OCULUSエンタイトルメントの確認..");
-		languageData.strs.Add("플레이어 데이터 불러오는 중..");
-		languageData1.strs.Add("LOADING PLAYER DATA..");
-		languageData2.strs.Add("プレーヤデータのロード中..");
-		languageData.strs.Add("인터넷 연결이 필요합니다.");
-		languageData1.strs.Add("INTERNET CONNECTION IS REQUIRED.");
-		languageData2.strs.Add("インターネットの接続が必要です。");
-		languageData.strs.Add("오큘러스 권한 검사 실패.");
-		languageData1.strs.Add("OCULUS ENTITLEMENT CHECK FAILED.");
-		languageData2.strs.Add("エンタイトルメントチェックに失敗しました。");
-		languageData.strs.Add("앱을 업데이트 해주세요.");
-		languageData1.strs.Add("PLEASE UPADATE THE APP.");
-		languageData2.strs.Add("アプリをアップデートしてください。");
-		languageData.strs.Add("코인이 부족합니다.");
-		languageData1.strs.Add("NOT ENOUGH COINS");
-		languageData2.strs.Add("コインが足りない。");
+		LanguageData koreanData = new LanguageData();
+		LanguageData englishData = new LanguageData();
+		LanguageData japaneseData = new LanguageData();
+		koreanData.strs = new List<string>();
+		englishData.strs = new List<string>();
+		japaneseData.strs = new List<string>();
+		koreanData.hammerNames = new List<string>();
+		englishData.hammerNames = new List<string>();
+		japaneseData.hammerNames = new List<string>();
+		koreanData.strs.Add("케이크 망치쥐");
+		englishData.strs.Add("CAKE MOUSE");
+		japaneseData.strs.Add("ケーキマウス");
+		koreanData.strs.Add("아무 버튼이나 누르세요.");
+		englishData.strs.Add("PRESS ANY BUTTON TO CONTINUE.");
+		japaneseData.strs.Add("任意のボタンを押して下さい。");
+		koreanData.strs.Add("시작!");
+		englishData.strs.Add("START!");
+		japaneseData.strs.Add("スタート！");
+		koreanData.strs.Add("재도전!");
+		englishData.strs.Add("RETRY!");
+		japaneseData.strs.Add("再試行!");
+		koreanData.strs.Add("망치 선택");
+		englishData.strs.Add("HAMMER");
+		japaneseData.strs.Add("ハンマー");
+		koreanData.strs.Add("최고 점수");
+		englishData.strs.Add("BEST SCORE");
+		japaneseData.strs.Add("最高スコア");
+		koreanData.strs.Add("크기");
+		englishData.strs.Add("SIZE");
+		japaneseData.strs.Add("サイズ");
+		koreanData.strs.Add("파워");
+		englishData.strs.Add("POWER");
+		japaneseData.strs.Add("力");
+		koreanData.strs.Add("랭킹");
+		englishData.strs.Add("LEADER BOARD");
+		japaneseData.strs.Add("じゅんい");
+		koreanData.strs.Add("설정");
+		englishData.strs.Add("SETTING");
+		japaneseData.strs.Add("セッティング");
+		koreanData.strs.Add("타이틀로");
+		englishData.strs.Add("GO TO TITLE");
+		japaneseData.strs.Add("タイトル");
+		koreanData.strs.Add("한국어");
+		englishData.strs.Add("ENGLISH");
+		japaneseData.strs.Add("日本語");
+		koreanData.strs.Add("해상도");
+		englishData.strs.Add("RESOLUTION");
+		japaneseData.strs.Add("かいぞうど");
+		koreanData.strs.Add("진동");
+		englishData.strs.Add("VIBERATION");
+		japaneseData.strs.Add("しんどう");
+		koreanData.strs.Add("켬");
+		englishData.strs.Add("ON");
+		japaneseData.strs.Add("ON");
+		koreanData.strs.Add("끔");
+		englishData.strs.Add("OFF");
+		japaneseData.strs.Add("OFF");
+		koreanData.strs.Add("오큘러스 권한 검사 중..");
+		englishData.strs.Add("CHECKING OCULUS ENTITLEMENT..");
+		japaneseData.strs.Add("OCULUSエンタイトルメントの確認..");
+		koreanData.strs.Add("플레이어 데이터 불러오는 중..");
+		englishData.strs.Add("LOADING PLAYER DATA..");
+		japaneseData.strs.Add("プレーヤデータのロード中..");
+		koreanData.strs.Add("인터넷 연결이 필요합니다.");
+		englishData.strs.Add("INTERNET CONNECTION IS REQUIRED.");
+		japaneseData.strs.Add("インターネットの接続が必要です。");
+		koreanData.strs.Add("오큘러스 권한 검사 실패.");
+		englishData.strs.Add("OCULUS ENTITLEMENT CHECK FAILED.");
+		japaneseData.strs.Add("エンタイトルメントチェックに失敗しました。");
+		koreanData.strs.Add("앱을 업데이트 해주세요.");
+		englishData.strs.Add("PLEASE UPADATE THE APP.");
+		japaneseData.strs.Add("アプリをアップデートしてください。");
+		koreanData.strs.Add("코인이 부족합니다.");
+		englishData.strs.Add("NOT ENOUGH COINS");
+		japaneseData.strs.Add("コインが足りない。");
 
 		//스킨 이름들
-		languageData.hammerNames.Add("뿅망치");
-		languageData1.hammerNames.Add("SQUEAKY HAMMER");
-		languageData2.hammerNames.Add("ピコピコハンマー");
+		koreanData.hammerNames.Add("뿅망치");
+		englishData.hammerNames.Add("SQUEAKY HAMMER");
+		japaneseData.hammerNames.Add("ピコピコハンマー");
 
-		languageData.hammerNames.Add("연두 뿅망치");
-		languageData1.hammerNames.Add("LIGHT GREEN HAMMER");
-		languageData2.hammerNames.Add("黄緑ピコピコハンマー");
+		koreanData.hammerNames.Add("연두 뿅망치");
+		englishData.hammerNames.Add("LIGHT GREEN HAMMER");
+		japaneseData.hammerNames.Add("黄緑ピコピコハンマー");
 
-		languageData.hammerNames.Add("빨강 뿅망치");
-		languageData1.hammerNames.Add("RED HAMMER");
-		languageData2.hammerNames.Add("赤ピコピコハンマー");
+		koreanData.hammerNames.Add("빨강 뿅망치");
+		englishData.hammerNames.Add("RED HAMMER");
+		japaneseData.hammerNames.Add("赤ピコピコハンマー");
 
-		languageData.hammerNames.Add("바나냥 뿅망치");
-		languageData1.hammerNames.Add("BANACAT HAMMER");
-		languageData2.hammerNames.Add("バナナ猫ピコピコハンマー");
+		koreanData.hammerNames.Add("바나냥 뿅망치");
+		englishData.hammerNames.Add("BANACAT HAMMER");
+		japaneseData.hammerNames.Add("バナナ猫ピコピコハンマー");
 
-		languageData.hammerNames.Add("국방 뿅망치");
-		languageData1.hammerNames.Add("ARMY HAMMER");
-		languageData2.hammerNames.Add("軍い海ピコピコハンマー");
+		koreanData.hammerNames.Add("국방 뿅망치");
+		englishData.hammerNames.Add("ARMY HAMMER");
+		japaneseData.hammerNames.Add("軍い海ピコピコハンマー");
 
-		languageData.hammerNames.Add("초록 뿅망치");
-		languageData1.hammerNames.Add("GREEN HAMMER");
-		languageData2.hammerNames.Add("緑ピコピコハンマー");
+		koreanData.hammerNames.Add("초록 뿅망치");
+		englishData.hammerNames.Add("GREEN HAMMER");
+		japaneseData.hammerNames.Add("緑ピコピコハンマー");
 
-		languageData.hammerNames.Add("핑크 뿅망치");
-		languageData1.hammerNames.Add("PINK HAMMER");
-		languageData2.hammerNames.Add("ピンクピコピコハンマー");
+		koreanData.hammerNames.Add("핑크 뿅망치");
+		englishData.hammerNames.Add("PINK HAMMER");
+		japaneseData.hammerNames.Add("ピンクピコピコハンマー");
 
-		languageData.hammerNames.Add("보라 뿅망치");
-		languageData1.hammerNames.Add("PURPLE HAMMER");
-		languageData2.hammerNames.Add("紫ピコピコハンマー");
+		koreanData.hammerNames.Add("보라 뿅망치");
+		englishData.hammerNames.Add("PURPLE HAMMER");
+		japaneseData.hammerNames.Add("紫ピコピコハンマー");
 
-		languageData.hammerNames.Add("바다 뿅망치");
-		languageData1.hammerNames.Add("BLUE SEA HAMMER");
-		languageData2.hammerNames.Add("青い海ピコピコハンマー");
+		koreanData.hammerNames.Add("바다 뿅망치");
+		englishData.hammerNames.Add("BLUE SEA HAMMER");
+		japaneseData.hammerNames.Add("青い海ピコピコハンマー");
 
-		languageData.hammerNames.Add("하양 뿅망치");
-		languageData1.hammerNames.Add("WHITE HAMMER");
-		languageData2.hammerNames.Add("白ピコピコハンマー");
+		koreanData.hammerNames.Add("하양 뿅망치");
+		englishData.hammerNames.Add("WHITE HAMMER");
+		japaneseData.hammerNames.Add("白ピコピコハンマー");
 
-		languageData.hammerNames.Add("까망 뿅망치");
-		languageData1.hammerNames.Add("BLACK HAMMER");
-		languageData2.hammerNames.Add("黒ピコピコハンマー");
+		koreanData.hammerNames.Add("까망 뿅망치");
+		englishData.hammerNames.Add("BLACK HAMMER");
+		japaneseData.hammerNames.Add("黒ピコピコハンマー");
 
-		languageData.hammerNames.Add("실버 뿅망치");
-		languageData1.hammerNames.Add("SILVER HAMMER");
-		languageData2.hammerNames.Add("シルバーハンマー");
+		koreanData.hammerNames.Add("실버 뿅망치");
+		englishData.hammerNames.Add("SILVER HAMMER");
+		japaneseData.hammerNames.Add("シルバーハンマー");
 
-		languageData.hammerNames.Add("골드 뿅망치");
-		languageData1.hammerNames.Add("GOLD HAMMER");
-		languageData2.hammerNames.Add("ゴールドハンマー");
+		koreanData.hammerNames.Add("골드 뿅망치");
+		englishData.hammerNames.Add("GOLD HAMMER");
+		japaneseData.hammerNames.Add("ゴールドハンマー");
 
 
 
 		// Added in LanguageType order: english 0, korean 1, japanese 2.
 		languageList.Clear();
-		languageList.Add(languageData1);
-		languageList.Add(languageData);
-		languageList.Add(languageData2);
+		languageList.Add(englishData);
+		languageList.Add(koreanData);
+		languageList.Add(japaneseData);
 
 		// Requires an object named "Logo" with children "en" and "ko"; only Korean shows the
 		// Korean logo, the others show the English one.
-		LogoEn = UnityEngine.GameObject.Find("Logo").transform.Find("en").gameObject;
-		LogoKo = UnityEngine.GameObject.Find("Logo").transform.Find("ko").gameObject;
+		LogoEn = GameObject.Find("Logo").transform.Find("en").gameObject;
+		LogoKo = GameObject.Find("Logo").transform.Find("ko").gameObject;
 		SetLogo();
 	}
 
