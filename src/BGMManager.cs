@@ -75,7 +75,7 @@ public class BGMManager : MonoBehaviour {
 			bgms[i] = new BGM();
 			bgms[i].id = i;
 			bgms[i].volume = 0f;
-			bgms[i].source = gameObject.AddComponent<AudioSource>() as AudioSource;
+			bgms[i].source = gameObject.AddComponent<AudioSource>();
 			bgms[i].source.clip = bgmClips[i];
 			bgms[i].source.volume = 0f;
 			bgms[i].source.loop = true;

@@ -128,7 +128,7 @@ public class ControllerManager : MonoBehaviour {
 				uiControl = true;
 			}
 		}
-		if (SceneManager.scene != global::Scene.title)
+		if (SceneManager.scene != Scene.title)
 		{
 			//컨트롤러의 움직임&회전을 추가한다.
 			//6도 : 위치값도 가져오기

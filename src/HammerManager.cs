@@ -131,17 +131,17 @@ public class HammerManager : MonoBehaviour
 		currentHammerIndex = i;
 		// headSize and skillCount must be stored before hammerR and hammerL read them through
 		// SetHeadSize and SetSkillCount.
-		HammerManager.headSize = HammerManager.hammerList[i].headSize;
+		headSize = hammerList[i].headSize;
 		hammerR.SetHeadSize();
 		hammerL.SetHeadSize();
-		HammerManager.power = HammerManager.hammerList[i].power;
-		HammerManager.skillCount = HammerManager.hammerList[i].skillCount;
+		power = hammerList[i].power;
+		skillCount = hammerList[i].skillCount;
 		hammerR.SetSkillCount();
 		hammerL.SetSkillCount();
 		if (!hammerList[i].metal)
 		{
 			// The texture path is built from the index, e.g. i = 3 gives "Textures/Hammer3".
-			mat.mainTexture = Resources.Load<Texture>(string.Concat("Textures/Hammer", i));
+			mat.mainTexture = Resources.Load<Texture>("Textures/Hammer" + i);
 			gaugeMat.color = hammerList[i].gaugeColor;
 			// mat is shared by both hammers, so each selection overwrites its texture for all six
 			// renderers at once.
@@ -170,11 +170,11 @@ public class HammerManager : MonoBehaviour
 
 		// Language.languageList must already be filled and each hammerNames list must hold at
 		// least as many names as hammerList.
-		this.hammerText.text = Language.languageList[(int)Setting.language].hammerNames[i];
-		this.hammerSizeText.text = string.Concat(Language.languageList[(int)Setting.language].strs[6], " : ", HammerManager.hammerList[i].headSize);
-		this.hammerPowerText.text = string.Concat(Language.languageList[(int)Setting.language].strs[7], " : ", HammerManager.hammerList[i].power);
-		this.skillText.text = HammerManager.hammerList[i].skillCount.ToString();
-		this.hammerCoinsText.text = HammerManager.hammerList[i].getCoins.ToString();
+		hammerText.text = Language.languageList[(int)Setting.language].hammerNames[i];
+		hammerSizeText.text = Language.languageList[(int)Setting.language].strs[6] + " : " + hammerList[i].headSize;
+		hammerPowerText.text = Language.languageList[(int)Setting.language].strs[7] + " : " + hammerList[i].power;
+		skillText.text = hammerList[i].skillCount.ToString();
+		hammerCoinsText.text = hammerList[i].getCoins.ToString();
 		SetSelectHammerButton();
 	}
 

@@ -9,7 +9,7 @@ public class LanguageText : MonoBehaviour
 
     private void Awake()
     {
-        this.uiText = base.gameObject.GetComponent<Text>();
+        uiText = gameObject.GetComponent<Text>();
     }
 
     private void OnEnable()
@@ -22,7 +22,7 @@ public class LanguageText : MonoBehaviour
         // Skips the update until Language.Awake has filled the list, keeping the text as it is.
         if (Language.languageList.Count > (int)Setting.language)
         {
-            this.uiText.text = Language.languageList[(int)Setting.language].strs[this.id];
+            uiText.text = Language.languageList[(int)Setting.language].strs[id];
         }
     }
 }

@@ -7,7 +7,7 @@ public class UVAni : MonoBehaviour
     {
         // Renderer.material gives this object its own material instance, so other users of the
         // shared material do not scroll.
-        mat = this.gameObject.GetComponent<Renderer>().material;
+        mat = gameObject.GetComponent<Renderer>().material;
         matVector = mat.mainTextureOffset;
     }
 
