@@ -44,7 +44,7 @@ public class Ranking : MonoBehaviour
         messegeText = GameObject.Find("Canvases/Canvas1/RankingPannel/MessegeText").GetComponent<Text>();
         rightBtn.SetActive(false);
         leftBtn.SetActive(false);
-        for (int i = 0; i < 10; i++)
+        for (int i = 0; i < entrysOfPage; i++)
         {
             RankPart rankPart = new RankPart ();
             rankPart.rt = Instantiate(rankPartPrefab).GetComponent<RectTransform>();
@@ -103,7 +103,7 @@ public class Ranking : MonoBehaviour
         messegeText.gameObject.SetActive(true);
         // All ten rows are hidden first, so a short page never shows rows left over from the one
         // before.
-        for (int i = 0; i < 10; i++) rankPartList[i].rt.gameObject.SetActive(false);
+        for (int i = 0; i < entrysOfPage; i++) rankPartList[i].rt.gameObject.SetActive(false);
 
         if (page == 0)
             Leaderboards.GetEntries("Ranking", entrysOfPage, LeaderboardFilterType.None, LeaderboardStartAt.Top).OnComplete(GetScoreListCallBack);
